@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class ScaleHolder : AGABehaviour {
+
+	// Use this for initialization
+	void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		float screenRatio = (float)Screen.width / (float)Screen.height;
+		GetTransform ().localScale = Vector3.one * screenRatio;
+	}
+}
