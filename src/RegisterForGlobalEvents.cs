@@ -11,7 +11,7 @@ public class GlobalListenerPair {
 public class GlobalListenerObjectRef {
 	public string call;
 	public GameObject obj;
-	public string functionName;
+	public string functionName = "";
 }
 
 public class RegisterForGlobalEvents : MonoBehaviour {

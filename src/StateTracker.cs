@@ -27,7 +27,7 @@ public class StateTracker : AGABehaviour {
 
 	public float musicVolume = 1f;
 
-	public AudioClipListing endingClip;
+	public AudioClipListing endingClip = new AudioClipListing();
 	
 	public bool isLoadingMusic = false;
 	
@@ -74,7 +74,7 @@ public class StateTracker : AGABehaviour {
 			AudioClip c = await LoadAudioClip(listing.path);
 			listing.clip = c;
 			if (file.Name.Split(".")[0].ToLower() == "victory") {
-				endingClip = listing;
+				rootListing.endingClip = listing;
 			} else {
 				Debug.Log("adding root clip: " + listing.name);
 				rootListing.AddClip(listing);
@@ -183,7 +183,7 @@ public class StateTracker : AGABehaviour {
 				if (!addedToAny) {
 					foreach (BossState state in bossStates) {
 						if (!state.isComplete) {
-							state.isComplete = true;
+							state.elapsedFrames = 5;
 							break;
 						}
 					}
@@ -354,7 +354,7 @@ public class StateTracker : AGABehaviour {
 		return leastUsedClips;
 	}
 
-	public MusicOutputState musicOutputState;
+	public MusicOutputState musicOutputState = new MusicOutputState();
 
 	public SoundHolder activeMusicHolder;
 	
@@ -459,7 +459,7 @@ public class StateTracker : AGABehaviour {
 	// Looks at the _magicbox directory in the folder supplied by the player, and reads updated times from the game states stored there
 	private void CheckSourceData() {
 		try {
-			string path = sourceFilePath + "\\__bossRushProgress.txt";
+			string path = Path.Combine(sourceFilePath, "__bossRushProgress.txt");
 			if (File.Exists(path)) {
 				string[] lines = File.ReadAllLines(path);
 				List<BossState> statesFound = new List<BossState>();
@@ -744,7 +744,7 @@ public class BossState {
 	public bool isComplete = false;
 	public int spawnedIndex = 0;
 	public int completedIndex = 0;
-	public AudioClipListing audioClip;
+	public AudioClipListing audioClip = new AudioClipListing();
 	public float musicElapsedTime;
 
 	public int ComparisonToSplit() {
@@ -839,7 +839,7 @@ public class MusicOutputState {
 public class MusicBundleListing {
 	public string name = "";
 	public List<AudioClipListing> audioClips = new List<AudioClipListing>();
-	public AudioClipListing endingClip;
+	public AudioClipListing endingClip = new AudioClipListing();
 
 	public int TrackCount() {
 		return audioClips.Count;
