@@ -33,7 +33,7 @@ namespace UnityEngine {
 
 namespace UnityEngine.Networking {
 	public class UnityWebRequest : IDisposable {
-		public string url;
+		internal string url;
 		public bool isDone;
 		public bool isNetworkError;
 		public bool isHttpError;

@@ -114,7 +114,7 @@ namespace UnityEngine {
 	}
 
 	public class AnimationCurve {
-		public Keyframe[] keys;
+		private Keyframe[] keys;
 
 		public AnimationCurve(params Keyframe[] keys) {
 			this.keys = keys;

@@ -16,7 +16,7 @@ namespace UnityEngine {
 	}
 
 	public class Camera : Behaviour {
-		public float orthographicSize = 5f;
+		private float orthographicSize = 5f;
 
 		public static Camera main {
 			get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(); }
