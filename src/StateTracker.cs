@@ -65,6 +65,10 @@ public class StateTracker : AGABehaviour {
 		endingClip.clip = null;
 		
 		DirectoryInfo main = new DirectoryInfo("music");
+		if (!main.Exists) {
+			isLoadingMusic = false;
+			return;
+		}
 		MusicBundleListing rootListing = GetMusicBundle("root folder");
 		FileInfo[] mainFiles = main.GetFiles("*.mp3");
 		foreach (FileInfo file in mainFiles) {
@@ -283,6 +287,10 @@ public class StateTracker : AGABehaviour {
 		if (state != null) {
 			if (state.audioClip.name.Length > 0) {
 				return state.audioClip;
+			}
+
+			if (audioClips.Count == 0) {
+				return null;
 			}
 
 			string debugTxt = "";

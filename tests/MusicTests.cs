@@ -112,6 +112,18 @@ public class MusicTests : SceneTest {
 	}
 
 	[Fact]
+	public void WithNoMusicFolderTheReloadButtonShowsAndAskingForMusicBreaksNothing() {
+		Directory.Delete("music", true);
+		StartOverlay();
+		Assert.Contains("[Reload music]", GUI.shown);
+
+		Progress("!!1/0/0/1/0", "1/0/1/1/0/10");
+		Input.pressedKeys.Add(KeyCode.F5);
+		Frames(1);
+		Assert.Empty(GUI.shown);
+	}
+
+	[Fact]
 	public void AFileThatCannotBeReadGivesNoClip() {
 		File.CreateSymbolicLink("music/broken.mp3", "nowhere.mp3");
 		StateTracker tracker = StartOverlay();
