@@ -51,19 +51,19 @@ public class RegisterForGlobalEvents : MonoBehaviour {
 	public void OnGlobalEvent(string eventId) {
 		string[] callComponents = eventId.Split (new string[] { ":" }, System.StringSplitOptions.RemoveEmptyEntries);
 
-		foreach (GlobalListenerPair gcp in responders) {
-			if (gcp.call == callComponents[0]) {
-				if (gcp.behaviour is TweenAnimation) {
-					((TweenAnimation)gcp.behaviour).Activate ();
+		foreach (GlobalListenerPair responder in responders) {
+			if (responder.call == callComponents[0]) {
+				if (responder.behaviour is TweenAnimation) {
+					((TweenAnimation)responder.behaviour).Activate ();
 				} else {
-					gcp.behaviour.enabled = true;
+					responder.behaviour.enabled = true;
 				}
 			}
 		}
-		foreach (GlobalListenerObjectRef elo in objects) {
-			if (elo.call == callComponents [0]) {
-				GameObject hostObject = elo.obj != null ? elo.obj : _gameObject;
-				string receiverFunction = elo.functionName != "" ? elo.functionName : elo.call;
+		foreach (GlobalListenerObjectRef objectRef in objects) {
+			if (objectRef.call == callComponents [0]) {
+				GameObject hostObject = objectRef.obj != null ? objectRef.obj : _gameObject;
+				string receiverFunction = objectRef.functionName != "" ? objectRef.functionName : objectRef.call;
 				if (callComponents.Length > 1) {
 					string messageString = "";
 					for (int i = 1; i < callComponents.Length; i++) {

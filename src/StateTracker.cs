@@ -247,9 +247,9 @@ public class StateTracker : AGABehaviour {
 		}
 		
 		// MUSIC
-		int cn = musicOutputState.updateCheckNumber;
-		if (cn != lastCheckNum) {
-			lastCheckNum = cn;
+		int checkNumber = musicOutputState.updateCheckNumber;
+		if (checkNumber != lastCheckNum) {
+			lastCheckNum = checkNumber;
 			consecutiveSkippedFrames = 0;
 		} else {
 			consecutiveSkippedFrames++;
@@ -408,10 +408,10 @@ public class StateTracker : AGABehaviour {
 			return;
 		}
 		
-		const int h = 40;
-		const int height = 30;
-		const int x0 = 40;
-		GUI.Label(new Rect(0, Screen.height - x0, Screen.width, 20),
+		const int rowSpacing = 40;
+		const int rowHeight = 30;
+		const int margin = 40;
+		GUI.Label(new Rect(0, Screen.height - margin, Screen.width, 20),
 			"Paste the path to your _magicbox folder below [Press F5 to hide this]");
 		
 		string sourcePath = GUI.TextField(new Rect(0, Screen.height - 20, Screen.width, 20), sourceFilePath);
@@ -433,21 +433,21 @@ public class StateTracker : AGABehaviour {
 			}
 		
 			for (int i = 0; i < musicBundles.Count; i++) {
-				string posName = musicBundles[i].name.Replace("music/", "");
+				string bundleName = musicBundles[i].name.Replace("music/", "");
 				if (i == selectedMusicBundle) {
-					GUI.Label(new Rect(0, x0 + h * i, Screen.width * 0.25f, height),
-						"SELECTED: " + posName
+					GUI.Label(new Rect(0, margin + rowSpacing * i, Screen.width * 0.25f, rowHeight),
+						"SELECTED: " + bundleName
 					);
 					} else {
-					if (GUI.Button(new Rect(0, x0 + h * i, Screen.width * 0.25f, height),
-						    posName
+					if (GUI.Button(new Rect(0, margin + rowSpacing * i, Screen.width * 0.25f, rowHeight),
+						    bundleName
 					    )) {
 						SelectMusicBundleAtIndex(i);
 					}
 				}
 			}
 
-			if (GUI.Button(new Rect(Screen.width * 0.5f, x0, Screen.width * 0.25f, height), "Reload music")) {
+			if (GUI.Button(new Rect(Screen.width * 0.5f, margin, Screen.width * 0.25f, rowHeight), "Reload music")) {
 				LoadAllMusic();
 			}
 		}
@@ -573,8 +573,8 @@ public class StateTracker : AGABehaviour {
 			return "---";
 		}
 		
-		int thisRunTotal = GetFramesBehind();
-		float seconds = thisRunTotal / 60f;
+		int framesBehind = GetFramesBehind();
+		float seconds = framesBehind / 60f;
 		if (Mathf.Abs(seconds) < 0.1f) {
 			if (seconds < 0) {
 				return "-0.0";
@@ -588,7 +588,7 @@ public class StateTracker : AGABehaviour {
 				sec += ".";
 			}
 		
-			if (thisRunTotal >= 0) {
+			if (framesBehind >= 0) {
 				sec = "+" + sec;
 			}
 		
@@ -597,27 +597,27 @@ public class StateTracker : AGABehaviour {
 			return sec.Trim('.');
 		}
 
-		string out0 = Mathf.RoundToInt(seconds).ToString();
+		string result = Mathf.RoundToInt(seconds).ToString();
 		if (Mathf.Abs(seconds) > 60) {
-			out0 = MathExtra.TimeInMinutesAndSeconds(Mathf.Abs(seconds));
-			if (thisRunTotal < 0) {
-				out0 = "-" + out0;
+			result = MathExtra.TimeInMinutesAndSeconds(Mathf.Abs(seconds));
+			if (framesBehind < 0) {
+				result = "-" + result;
 			}
 		}
 		
-		if (thisRunTotal >= 0) {
-			out0 = "+" + out0;
+		if (framesBehind >= 0) {
+			result = "+" + result;
 		}
 
 
-		return out0;
+		return result;
 	}
 
 	public BossState BossStateFromString(string stateDef) {
-		foreach (BossState state1 in bossStates) {
-			string headers = state1.gameId + "/" + state1.zoneId + "/" + state1.actId + "/";
+		foreach (BossState state in bossStates) {
+			string headers = state.gameId + "/" + state.zoneId + "/" + state.actId + "/";
 			if (stateDef.StartsWith(headers)) {
-				return state1;
+				return state;
 			}
 		}
 
@@ -790,19 +790,19 @@ public class BossState {
 			return sec.Trim('.');
 		}
 		
-		string out0 = Mathf.RoundToInt(seconds).ToString();
+		string result = Mathf.RoundToInt(seconds).ToString();
 		if (Mathf.Abs(seconds) > 60) {
-			out0 = MathExtra.TimeInMinutesAndSeconds(Mathf.Abs(seconds));
+			result = MathExtra.TimeInMinutesAndSeconds(Mathf.Abs(seconds));
 			if (diff < 0) {
-				out0 = "-" + out0;
+				result = "-" + result;
 			}
 		}
 		
 		if (diff >= 0) {
-			out0 = "+" + out0;
+			result = "+" + result;
 		}
 
-		return out0;
+		return result;
 	}
 
 	public Color SplitColour() {
