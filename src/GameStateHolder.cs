@@ -26,7 +26,7 @@ public class GameStateHolder : AGABehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (bossState.elapsedFrames > 0) {
-			float floatTime = (float)bossState.elapsedFrames / 60f;
+			float floatTime = bossState.elapsedFrames / 60f;
 			int extraCentiseconds = Mathf.FloorToInt (Mathf.Repeat (floatTime, 1f) * 100f);
 			timeMesh.text = MathExtra.TimeInMinutesAndSeconds (Mathf.Floor (floatTime)).PadLeft (5, '0') + "." + extraCentiseconds.ToString ().PadLeft (2, '0');
 

@@ -82,16 +82,14 @@ public class GlobalEventHandler : MonoBehaviour
 	}
 
 	public void OnEvent(string eventId) {
-		string concludedEvent = eventId;
-
 		if (shouldShowLogs) {
-			Debug.Log ("GlobalEventHandler sending event: " + concludedEvent);
+			Debug.Log ("GlobalEventHandler sending event: " + eventId);
 		}
 		// send the event to all of the listening objects
 		List<GameObject> toClear = null;
 		foreach (GameObject listener in new List<GameObject>(listeners)) {
 			if (listener != null) {
-				listener.SendMessage ("OnGlobalEvent", concludedEvent, SendMessageOptions.DontRequireReceiver);
+				listener.SendMessage ("OnGlobalEvent", eventId, SendMessageOptions.DontRequireReceiver);
 			} else {
 				if (toClear == null) {
 					toClear = new List<GameObject> ();

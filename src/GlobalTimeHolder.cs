@@ -22,7 +22,7 @@ public class GlobalTimeHolder : MonoBehaviour {
 		if (!allowZero && frames == 0) {
 			mesh.text = prefix + "-:--:--.--";
 		} else {
-			float floatTime = (float)frames / 60f;
+			float floatTime = frames / 60f;
 			int extraCentiseconds = Mathf.FloorToInt (Mathf.Repeat (floatTime, 1f) * 100f);
 			mesh.text = prefix + MathExtra.TimeInHoursMinutesAndSeconds (Mathf.Floor (floatTime)) + "." + extraCentiseconds.ToString ().PadLeft (2, '0');
 		}

@@ -9,7 +9,7 @@ public class ScaleHolder : AGABehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		float screenRatio = (float)Screen.width / (float)Screen.height;
+		float screenRatio = (float)Screen.width / Screen.height;
 		GetTransform ().localScale = Vector3.one * screenRatio;
 	}
 }

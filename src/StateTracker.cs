@@ -75,8 +75,7 @@ public class StateTracker : AGABehaviour {
 			AudioClipListing listing = new AudioClipListing();
 			listing.name = file.Name;
 			listing.path = file.FullName;
-			AudioClip c = await LoadAudioClip(listing.path);
-			listing.clip = c;
+			listing.clip = await LoadAudioClip(listing.path);
 			if (file.Name.Split(".")[0].ToLower() == "victory") {
 				rootListing.endingClip = listing;
 			} else {
@@ -99,8 +98,7 @@ public class StateTracker : AGABehaviour {
 				AudioClipListing listing = new AudioClipListing();
 				listing.name = file.Name;
 				listing.path = file.FullName;
-				AudioClip c = await LoadAudioClip(listing.path);
-				listing.clip = c;
+				listing.clip = await LoadAudioClip(listing.path);
 				if (file.Name.Split(".")[0].ToLower() == "victory") {
 					musicBundle.endingClip = listing;
 				} else {

@@ -92,10 +92,8 @@ public class VectorTools : MonoBehaviour {
 	}
 
 	public static Vector2 ReflectVector2(Vector2 sourceVector, Vector2 inLine) {
-
-		Vector2 baseVector = sourceVector;
-		float reflectionAngle = VectorTools.AngleBetweenVectors (baseVector, inLine);
-		Vector2 reflectedVector = VectorTools.RotateVector (baseVector, reflectionAngle * 2f);
+		float reflectionAngle = VectorTools.AngleBetweenVectors (sourceVector, inLine);
+		Vector2 reflectedVector = VectorTools.RotateVector (sourceVector, reflectionAngle * 2f);
 
 		return reflectedVector;
 	}

@@ -14,9 +14,7 @@ public class VersionText : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		string prefix = "Version ";
-
-		string endString = prefix + Versioning.GetVersionNumber ();
-		text.text = endString;
+		text.text = prefix + Versioning.GetVersionNumber ();
 	}
 	
 	// Update is called once per frame
